@@ -1,0 +1,12 @@
+namespace DalsaVo.Views
+{
+    public partial class AuthModalPage : Xamarin.Forms.ContentPage
+    {
+        public AuthModalPage()
+        {
+            InitializeComponent();
+            // The XAML bindings for Email, Password and the three commands resolve against this.
+            base.BindingContext = (object)new DalsaVo.ViewModels.AuthViewModel();
+        }
+    }
+}
