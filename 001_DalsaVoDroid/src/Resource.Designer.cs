@@ -1,3 +1,5 @@
+#pragma warning disable 1591
+
 using Android.Runtime;
 
 namespace DalsaVo.Droid
@@ -9,6 +11,18 @@ namespace DalsaVo.Droid
 		static Resource()
 		{
 			global::Android.Runtime.ResourceIdManager.UpdateIdValues();
+		}
+
+		public partial class Style
+		{
+			static Style()
+			{
+				global::Android.Runtime.ResourceIdManager.UpdateIdValues();
+			}
+
+			private Style()
+			{
+			}
 		}
 	}
 }

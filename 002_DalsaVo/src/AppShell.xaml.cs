@@ -15,6 +15,7 @@ namespace DalsaVo
 
             Routing.RegisterRoute("ItemDetailPage", typeof(ItemDetailPage));
             Routing.RegisterRoute("NewItemPage", typeof(NewItemPage));
+            Routing.RegisterRoute("ItemsPage", typeof(ItemsPage));
         }
 
         protected override void OnNavigating(ShellNavigatingEventArgs args)

@@ -58,7 +58,7 @@ namespace DalsaVo.ViewModels
 
         private async void OnRegisterCommand()
         {
-            await Shell.Current.Navigation.PushAsync(new RegisterWebView());
+            await Shell.Current.Navigation.PushAsync(new RegisterPage());
         }
 
         private async void OnLoginCommand()

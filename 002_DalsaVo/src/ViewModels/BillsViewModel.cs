@@ -8,6 +8,7 @@ using DalsaVo.Views;
 using DalsaVo.Services;
 using Newtonsoft.Json.Linq;
 using Xamarin.Forms.Internals;
+using Profile = DalsaVo.Models.Profile;
 using Xamarin.Essentials;
 using System.Web;
 

@@ -6,6 +6,7 @@ using DalsaVo.Services;
 using DalsaVo.Views;
 using Newtonsoft.Json.Linq;
 using Xamarin.Forms.Internals;
+using Profile = DalsaVo.Models.Profile;
 using Xamarin.Essentials;
 
 namespace DalsaVo.ViewModels

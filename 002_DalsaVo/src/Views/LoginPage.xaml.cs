@@ -1,0 +1,12 @@
+using Xamarin.Forms;
+
+namespace DalsaVo.Views
+{
+    public partial class LoginPage : ContentPage
+    {
+        public LoginPage()
+        {
+            InitializeComponent();
+        }
+    }
+}
