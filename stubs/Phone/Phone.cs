@@ -22,6 +22,8 @@ namespace Phone
         readonly ConditionalWeakTable<CollectionView, List<(object Item, View View)>> listViews = new ConditionalWeakTable<CollectionView, List<(object, View)>>();
         readonly ConditionalWeakTable<WebView, string> webViewAddresses = new ConditionalWeakTable<WebView, string>();
         readonly List<string> crashes = new List<string>();
+        int modalCount;
+        bool appeared;
         readonly List<object> dialogs = new List<object>();
         List<(string Text, Action Tap)> taps = new List<(string, Action)>();
         List<InputView> fields = new List<InputView>();
@@ -49,10 +51,11 @@ namespace Phone
             DependencyService.Register<ISystemResourcesProvider, PhoneResources>();
 
             MessagingCenter.Subscribe<Page, AlertArguments>(this, "Xamarin.SendAlert", (_, args) => dialogs.Add(args));
-            MessagingCenter.Subscribe<Page, ActionSheetArguments>(this, "Xamarin.SendActionSheet", (_, args) => dialogs.Add(args));
-            MessagingCenter.Subscribe<Page, PromptArguments>(this, "Xamarin.SendPromptAsync", (_, args) => dialogs.Add(args));
+            MessagingCenter.Subscribe<Page, ActionSheetArguments>(this, "Xamarin.ShowActionSheet", (_, args) => dialogs.Add(args));
+            MessagingCenter.Subscribe<Page, PromptArguments>(this, "Xamarin.SendPrompt", (_, args) => dialogs.Add(args));
 
             App = new App();
+            App.PageAppearing += (_, __) => appeared = true;
             Shell.IsPlatformEnabled = true;
             App.SendStart();
             Pump();
@@ -61,8 +64,8 @@ namespace Phone
         public void Stop()
         {
             MessagingCenter.Unsubscribe<Page, AlertArguments>(this, "Xamarin.SendAlert");
-            MessagingCenter.Unsubscribe<Page, ActionSheetArguments>(this, "Xamarin.SendActionSheet");
-            MessagingCenter.Unsubscribe<Page, PromptArguments>(this, "Xamarin.SendPromptAsync");
+            MessagingCenter.Unsubscribe<Page, ActionSheetArguments>(this, "Xamarin.ShowActionSheet");
+            MessagingCenter.Unsubscribe<Page, PromptArguments>(this, "Xamarin.SendPrompt");
         }
 
         /// <summary>
@@ -112,6 +115,11 @@ namespace Phone
             {
                 page.IsPlatformEnabled = true;
             }
+            // As the phone's platform does once a modal page is gone, the page below appears again
+            // unless Shell already made it appear.
+            if (Shell.Navigation.ModalStack.Count < modalCount && !appeared) CurrentPage?.SendAppearing();
+            modalCount = Shell.Navigation.ModalStack.Count;
+            appeared = false;
             var current = CurrentPage;
             if (current == null) return;
             foreach (var list in Descendants(current).OfType<CollectionView>().ToList())
@@ -346,32 +354,44 @@ namespace Phone
             return exact.Text != null ? exact : taps.FirstOrDefault(t => t.Text.IndexOf(what, StringComparison.OrdinalIgnoreCase) >= 0);
         }
 
+        /// <summary>
+        /// Answers the topmost dialog that has the tapped button (or, for "type", a prompt).
+        /// </summary>
         string Answer(string verb, string text)
         {
-            var waiting = dialogs.Last();
-            dialogs.Remove(waiting);
-            switch (waiting)
+            for (int i = dialogs.Count - 1; i >= 0; i--)
             {
-                case AlertArguments alert when verb == "tap" && string.Equals(text, alert.Accept, StringComparison.OrdinalIgnoreCase):
-                    alert.SetResult(true);
+                var answered = true;
+                switch (dialogs[i])
+                {
+                    case AlertArguments alert when verb == "tap" && Same(text, alert.Accept):
+                        alert.SetResult(true);
+                        break;
+                    case AlertArguments alert when verb == "tap" && Same(text, alert.Cancel):
+                        alert.SetResult(false);
+                        break;
+                    case ActionSheetArguments sheet when verb == "tap" && sheet.Buttons.Append(sheet.Destruction).Append(sheet.Cancel).Any(b => Same(text, b)):
+                        sheet.SetResult(sheet.Buttons.Append(sheet.Destruction).Append(sheet.Cancel).First(b => Same(text, b)));
+                        break;
+                    case PromptArguments prompt when verb == "type":
+                        prompt.SetResult(text);
+                        break;
+                    case PromptArguments prompt when verb == "tap" && Same(text, prompt.Cancel):
+                        prompt.SetResult(null);
+                        break;
+                    default:
+                        answered = false;
+                        break;
+                }
+                if (answered)
+                {
+                    dialogs.RemoveAt(i);
                     return null;
-                case AlertArguments alert when verb == "tap" && string.Equals(text, alert.Cancel, StringComparison.OrdinalIgnoreCase):
-                    alert.SetResult(false);
-                    return null;
-                case ActionSheetArguments sheet when verb == "tap":
-                    var choice = sheet.Buttons.Append(sheet.Destruction).Append(sheet.Cancel).FirstOrDefault(b => string.Equals(b, text, StringComparison.OrdinalIgnoreCase));
-                    if (choice == null) break;
-                    sheet.SetResult(choice);
-                    return null;
-                case PromptArguments prompt when verb == "type":
-                    prompt.SetResult(text);
-                    return null;
-                case PromptArguments prompt when verb == "tap" && string.Equals(text, prompt.Cancel, StringComparison.OrdinalIgnoreCase):
-                    prompt.SetResult(null);
-                    return null;
+                }
             }
-            dialogs.Add(waiting);
             return "the dialog waits for one of its buttons";
         }
+
+        static bool Same(string typed, string button) => button != null && string.Equals(typed, button, StringComparison.OrdinalIgnoreCase);
     }
 }

@@ -21,7 +21,7 @@ namespace Server
         readonly JsonObject seed;
         readonly JsonArray accounts;
         readonly JsonArray saved;
-        readonly JsonArray orders = new JsonArray();
+        readonly JsonArray orders;
         readonly Func<DateTime> clock;
 
         public LandOffice(Func<DateTime> clock)
@@ -29,6 +29,7 @@ namespace Server
             seed = JsonNode.Parse(File.ReadAllText(Path.Combine(AppContext.BaseDirectory, "seed.json"))).AsObject();
             accounts = seed["accounts"].AsArray();
             saved = seed["saved"].AsArray();
+            orders = seed["orders"].AsArray();
             this.clock = clock;
         }
 

@@ -78,7 +78,7 @@ namespace DalsaVo.Views
 
         private async void HistoryToolbarItem_Clicked(object sender, EventArgs e)
         {
-            await Shell.Current.Navigation.PushAsync(new HistoryPersendirianPage());
+            await Shell.Current.Navigation.PushAsync(new HistoryRasmiPage());
         }
     }
 }

@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using System.Threading.Tasks;
 using Xamarin.Essentials;
 using Xamarin.Forms;
+using Xamarin.Forms.Xaml;
 
 namespace DalsaVo.Views
 {
@@ -11,6 +12,7 @@ namespace DalsaVo.Views
     /// them with the service's GetSearchResults as the search box changes, and a tap stores the
     /// chosen item under the preference key that its readers read, then goes back.
     /// </summary>
+    [XamlCompilation(XamlCompilationOptions.Compile)]
     public partial class ListPage : ContentPage
     {
         readonly string preferenceKey;
