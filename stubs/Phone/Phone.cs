@@ -34,7 +34,7 @@ namespace Phone
         /// <summary>
         /// How long the phone waits for the app to become quiet after a command.
         /// </summary>
-        public int TimeoutMs { get; set; } = 20000;
+        const int TimeoutMs = 20000;
 
         /// <summary>
         /// A new phone with a fresh install: no preferences, the platform from the setting
