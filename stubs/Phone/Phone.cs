@@ -104,8 +104,8 @@ namespace Phone
 
         /// <summary>
         /// Does what a renderer would for the pages on screen: creates the current Shell content,
-        /// enables every page's platform, makes the views of CollectionView items and sends a
-        /// WebView's navigation once its address is set.
+        /// enables every page's platform and sends a WebView's navigation once its address is set.
+        /// The views of CollectionView items are made as the screen is drawn.
         /// </summary>
         void Render()
         {
@@ -120,13 +120,7 @@ namespace Phone
             if (Shell.Navigation.ModalStack.Count < modalCount && !appeared) CurrentPage?.SendAppearing();
             modalCount = Shell.Navigation.ModalStack.Count;
             appeared = false;
-            var current = CurrentPage;
-            if (current == null) return;
-            foreach (var list in Descendants(current).OfType<CollectionView>().ToList())
-            {
-                MakeItems(list);
-            }
-            foreach (var web in Descendants(current).OfType<WebView>())
+            foreach (var web in Descendants(CurrentPage).OfType<WebView>())
             {
                 var url = (web.Source as UrlWebViewSource)?.Url;
                 if (url == null || (webViewAddresses.TryGetValue(web, out var sent) && sent == url)) continue;
@@ -182,7 +176,7 @@ namespace Phone
                 var tool = item;
                 text.AppendLine(AddTap("toolbar: " + (string.IsNullOrEmpty(item.Text) ? Icon(item.IconImageSource) : item.Text), () => ((IMenuItemController)tool).Activate()));
             }
-            Draw(page, text, "");
+            Draw(page, text);
             if (Shell.CurrentItem != null && Shell.CurrentItem.Items.Count > 1 && Shell.Navigation.ModalStack.Count == 0)
             {
                 text.AppendLine("--- tabs: " + string.Join(" | ", Shell.CurrentItem.Items.Select(s => s == Shell.CurrentItem.CurrentItem ? "[" + s.Title + "]" : s.Title)));
@@ -193,48 +187,48 @@ namespace Phone
             return text.ToString();
         }
 
-        void Draw(Element element, StringBuilder text, string indent, bool labels = true)
+        void Draw(Element element, StringBuilder text, bool labels = true)
         {
             if (element is VisualElement visual && !visual.IsVisible) return;
             switch (element)
             {
                 case Label label:
-                    if (labels && LabelText(label) != null) text.AppendLine(indent + LabelText(label));
+                    if (labels && LabelText(label) != null) text.AppendLine(LabelText(label));
                     return;
                 case InputView input when input.InputTransparent:
-                    if (!string.IsNullOrEmpty(input.Text)) text.AppendLine(indent + "= " + input.Text);
+                    if (!string.IsNullOrEmpty(input.Text)) text.AppendLine("= " + input.Text);
                     return;
                 case InputView input:
                     fields.Add(input);
                     var shown = input is Entry entry && entry.IsPassword ? new string('*', (input.Text ?? "").Length) : input.Text;
-                    text.AppendLine(indent + "<field " + fields.Count + "> " + (shown ?? "") + (string.IsNullOrEmpty(input.Placeholder) ? "" : "  (" + input.Placeholder + ")"));
+                    text.AppendLine("<field " + fields.Count + "> " + (shown ?? "") + (string.IsNullOrEmpty(input.Placeholder) ? "" : "  (" + input.Placeholder + ")"));
                     return;
                 case Button button:
                     var buttonText = string.IsNullOrEmpty(button.Text) ? Icon(button.ImageSource) : button.Text;
-                    text.AppendLine(indent + AddTap(buttonText, button.IsEnabled ? () => ((IButtonController)button).SendClicked() : (Action)null));
+                    text.AppendLine(AddTap(buttonText, button.IsEnabled ? () => ((IButtonController)button).SendClicked() : (Action)null));
                     return;
                 case WebView web:
-                    text.AppendLine(indent + "(web page) " + (web.Source as UrlWebViewSource)?.Url);
+                    text.AppendLine("(web page) " + (web.Source as UrlWebViewSource)?.Url);
                     return;
                 case ActivityIndicator indicator:
-                    if (indicator.IsRunning) text.AppendLine(indent + "(loading...)");
+                    if (indicator.IsRunning) text.AppendLine("(loading...)");
                     return;
                 case CollectionView list:
                     MakeItems(list);
                     foreach (var (item, view) in listViews.GetOrCreateValue(list))
                     {
                         var itemView = view;
-                        text.AppendLine(indent + AddTap("item: " + string.Join(" | ", VisibleLabels(view)), () => TapView(itemView)));
+                        text.AppendLine(AddTap("item: " + string.Join(" | ", VisibleLabels(view)), () => TapView(itemView)));
                     }
                     return;
                 case View view when view.GestureRecognizers.OfType<TapGestureRecognizer>().Any():
-                    text.AppendLine(indent + AddTap("tap: " + string.Join(" ", VisibleLabels(view)), () => TapView(view)));
+                    text.AppendLine(AddTap("tap: " + string.Join(" ", VisibleLabels(view)), () => TapView(view)));
                     labels = false;
                     break;
             }
             foreach (var child in ((IElementController)element).LogicalChildren.ToList())
             {
-                Draw(child, text, indent, labels);
+                Draw(child, text, labels);
             }
         }
 

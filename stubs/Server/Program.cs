@@ -82,14 +82,14 @@ namespace Server
         /// A list of one category ("submission", "private-search", "official-search"): the items
         /// that name no category, or name this one; a rep code must be a representative's.
         /// </summary>
-        IResult List(string name, string category, string repCode, Func<JsonNode, bool> ofRep = null)
+        IResult List(string name, string category, string repCode)
         {
             if (!new[] { "submission", "private-search", "official-search" }.Contains(category))
                 return Fail("NOT_FOUND", "Unknown category: " + category);
             if (repCode != null && !Seed("representatives").Any(r => Text(r, "py_KOD") == repCode))
                 return Fail("NOT_FOUND", "Unknown rep code: " + repCode);
             var items = Seed(name).Where(i => i["kategori"] == null || i["kategori"].AsArray().Any(k => k.GetValue<string>() == category));
-            if (repCode != null && ofRep != null) items = items.Where(ofRep);
+            if (repCode != null && name == "peguams") items = items.Where(i => Text(i, "repCode") == repCode);
             var body = new JsonObject { [name] = Copy(items) };
             if (name == "daerahs") body["jenisHakmiliks"] = Copy(Seed("jenisHakmiliks"));
             return Ok(body);
@@ -235,9 +235,8 @@ namespace Server
 
             foreach (var (path, name) in new[] { ("daerah", "daerahs"), ("pejabat", "pejabats"), ("urusan", "urusans"), ("peguam", "peguams") })
             {
-                Func<string, Func<JsonNode, bool>> ofRep = rep => name == "peguams" ? i => Text(i, "repCode") == rep : (Func<JsonNode, bool>)null;
                 node.MapGet("/util/" + path + "/{category}", (string category) => List(name, category, null));
-                node.MapGet("/util/" + path + "/{category}/rep/{repCode}", (string category, string repCode) => List(name, category, repCode, ofRep(repCode)));
+                node.MapGet("/util/" + path + "/{category}/rep/{repCode}", (string category, string repCode) => List(name, category, repCode));
             }
             node.MapGet("/util/mukim/{daerah}", (string daerah) =>
             {

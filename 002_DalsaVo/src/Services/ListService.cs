@@ -73,18 +73,16 @@ namespace DalsaVo.Services
 
     public static class PejabatListService
     {
-        public static List<string> Items { get; private set; }
-
         /// <summary>
         /// Also keeps the raw offices under "PejabatList", where Helper.GetKodPejabat finds each
         /// office's kodPejabat.
         /// </summary>
         public static async Task<List<string>> RefreshDataAsync(int dataCategory, string repCode)
         {
-            Items = new List<string>();
-            JArray pejabats = await ListService.LoadAsync(ListService.CategoryUrl(Utilities.Helper.UrlUtilPejabat, dataCategory, repCode), "pejabats", "Pejabat", Items);
+            var items = new List<string>();
+            JArray pejabats = await ListService.LoadAsync(ListService.CategoryUrl(Utilities.Helper.UrlUtilPejabat, dataCategory, repCode), "pejabats", "Pejabat", items);
             Preferences.Set("PejabatList", pejabats.ToString());
-            return Items;
+            return items;
         }
 
         public static List<string> GetSearchResults(string queryString, List<string> pejabatList) => ListService.GetSearchResults(queryString, pejabatList);
@@ -92,13 +90,11 @@ namespace DalsaVo.Services
 
     public static class UrusanListService
     {
-        public static List<string> Items { get; private set; }
-
         public static async Task<List<string>> RefreshDataAsync(int dataCategory, string repCode)
         {
-            Items = new List<string>();
-            await ListService.LoadAsync(ListService.CategoryUrl(Utilities.Helper.UrlUtilUrusan, dataCategory, repCode), "urusans", "Urusan", Items);
-            return Items;
+            var items = new List<string>();
+            await ListService.LoadAsync(ListService.CategoryUrl(Utilities.Helper.UrlUtilUrusan, dataCategory, repCode), "urusans", "Urusan", items);
+            return items;
         }
 
         public static List<string> GetSearchResults(string queryString, List<string> urusanList) => ListService.GetSearchResults(queryString, urusanList);
@@ -106,13 +102,11 @@ namespace DalsaVo.Services
 
     public static class PeguamListService
     {
-        public static List<string> Items { get; private set; }
-
         public static async Task<List<string>> RefreshDataAsync(int dataCategory, string repCode)
         {
-            Items = new List<string>();
-            await ListService.LoadAsync(ListService.CategoryUrl(Utilities.Helper.UrlUtilPeguam, dataCategory, repCode), "peguams", "Peguam", Items);
-            return Items;
+            var items = new List<string>();
+            await ListService.LoadAsync(ListService.CategoryUrl(Utilities.Helper.UrlUtilPeguam, dataCategory, repCode), "peguams", "Peguam", items);
+            return items;
         }
 
         public static List<string> GetSearchResults(string queryString, List<string> peguamList) => ListService.GetSearchResults(queryString, peguamList);
@@ -120,17 +114,15 @@ namespace DalsaVo.Services
 
     public static class MukimListService
     {
-        public static List<string> Items { get; private set; }
-
         /// <summary>
         /// The mukims of the district held in "SelectedDaerah", by its code before the first '-'.
         /// </summary>
         public static async Task<List<string>> RefreshDataAsync()
         {
-            Items = new List<string>();
+            var items = new List<string>();
             string daerahKod = Preferences.Get("SelectedDaerah", "").Split(new[] { '-' }, 2)[0].Trim();
-            await ListService.LoadAsync(Utilities.Helper.BaseUrlNode + Utilities.Helper.UrlUtilMukim + daerahKod, "mukims", "Mukim", Items);
-            return Items;
+            await ListService.LoadAsync(Utilities.Helper.BaseUrlNode + Utilities.Helper.UrlUtilMukim + daerahKod, "mukims", "Mukim", items);
+            return items;
         }
 
         public static List<string> GetSearchResults(string queryString, List<string> mukimList) => ListService.GetSearchResults(queryString, mukimList);
