@@ -1,3 +1,4 @@
+using System;
 using Xamarin.Essentials;
 using Xunit;
 
@@ -31,6 +32,9 @@ namespace DalsaVo.Tests
         {
             using var app = SignedIn("iOS");
             Assert.Contains("(web page) https://payment.landoffice.example/quit-rent/payment/mobile/Siti+Aminah/siti%40example.com/050102HSD00000123", app.Run("tap Pay"));
+
+            app.Run("tab Home", "tap Cukai Tanah", "type 1 050102HSD00000123", "tap Search", "tap Pay", "type Ali Bakar");
+            Assert.Contains("(web page) https://payment.landoffice.example/quit-rent/payment/mobile/Ali+Bakar/ali%40example.com/050102HSD00000123", app.Run("type ali@example.com"));
         }
 
         [Fact]
@@ -74,6 +78,9 @@ namespace DalsaVo.Tests
 
             app.Run("tap OK", "type 2 050203HSD00000321", "tap Save");
             Assert.Contains("item: Kedai | RM 45.00 | 050203HSD00000321 | Unpaid {Red}", app.Screen);
+
+            Environment.SetEnvironmentVariable("DALSAVO_SERVER", "http://127.0.0.1:1");
+            Assert.Contains("--- alert: Exception\nOnAdd Exception: - Connection refused", app.Run("tap Add", "type 1 Dusun", "type 2 A1003", "tap Save"));
         }
 
         [Fact]

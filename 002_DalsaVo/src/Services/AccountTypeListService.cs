@@ -68,7 +68,7 @@ namespace DalsaVo.Services
         {
             // A null query becomes "", and every string contains "", so a null or empty query
             // returns the whole list.
-            var normalizedQuery = queryString?.ToLower() ?? "";
+            var normalizedQuery = queryString?.ToLowerInvariant() ?? "";
 
             return pejabatList.Where(f => f.ToLowerInvariant().Contains(normalizedQuery))
                 .ToList();

@@ -84,7 +84,7 @@ namespace DalsaVo.Services
         {
             // A null query returns the full list. The query is lowered using the current culture
             // while the items use the invariant culture.
-            var normalizedQuery = queryString?.ToLower() ?? "";
+            var normalizedQuery = queryString?.ToLowerInvariant() ?? "";
 
             return daerahList.Where(f => f.ToLowerInvariant().Contains(normalizedQuery))
                 .ToList();

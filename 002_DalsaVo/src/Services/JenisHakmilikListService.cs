@@ -80,7 +80,7 @@ namespace DalsaVo.Services
         public static List<string> GetSearchResults(string queryString, List<string> daerahList)
         {
             // A null or empty query keeps every entry.
-            var normalizedQuery = queryString?.ToLower() ?? "";
+            var normalizedQuery = queryString?.ToLowerInvariant() ?? "";
 
             return daerahList.Where(f => f.ToLowerInvariant().Contains(normalizedQuery))
                 .ToList();

@@ -64,7 +64,7 @@ namespace DalsaVo.Services
 
         public static List<string> GetSearchResults(string queryString, List<string> list)
         {
-            var normalizedQuery = queryString?.ToLower() ?? "";
+            var normalizedQuery = queryString?.ToLowerInvariant() ?? "";
 
             return list.Where(f => f.ToLowerInvariant().Contains(normalizedQuery))
                 .ToList();

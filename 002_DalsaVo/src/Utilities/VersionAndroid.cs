@@ -69,22 +69,20 @@ namespace DalsaVo.Utilities
 
         /// <summary>
         /// Opens this package's Play Store page in an external browser, with a market: link as the
-        /// fallback. Always returns a completed task.
+        /// fallback; the task ends once the browser has been asked to open.
         /// </summary>
-        public static Task OpenAppInStore()
+        public static async Task OpenAppInStore()
         {
             string AppPackageName = AppInfo.PackageName;
 
             try
             {
-                Browser.OpenAsync("https://play.google.com/store/apps/details?id=" + AppPackageName, BrowserLaunchMode.External);
+                await Browser.OpenAsync("https://play.google.com/store/apps/details?id=" + AppPackageName, BrowserLaunchMode.External);
             }
             catch (Exception)
             {
-                Browser.OpenAsync("market://details?id=" + AppPackageName, BrowserLaunchMode.External);
+                await Browser.OpenAsync("market://details?id=" + AppPackageName, BrowserLaunchMode.External);
             }
-
-            return Task.FromResult(true);
         }
     }
 }

@@ -158,6 +158,7 @@ namespace DalsaVo.ViewModels
 
             SelectedAccount = null;
             SelectedPgnhmNo = null;
+            SelectedAccountNo = null;
             SelectedAccountName = null;
             SelectedIsPaid = false;
             SelectedPaid = null;
@@ -271,11 +272,11 @@ namespace DalsaVo.ViewModels
 
                 if (!string.IsNullOrWhiteSpace(_fullName) && !string.IsNullOrWhiteSpace(_emailAddress))
                 {
-                    // On iOS the payment is opened as a URL. The account part is URL-encoded, but
-                    // the name and email are inserted as typed.
+                    // On iOS the payment is opened as a URL, with the name, email and account each
+                    // URL-encoded as one path segment.
                     if (Device.RuntimePlatform == "iOS")
                     {
-                        string _url = "https://payment.landoffice.example/quit-rent/payment/mobile/" + _fullName + "/" + _emailAddress + "/" + HttpUtility.UrlEncode(SelectedAccount.NoPgnhm);
+                        string _url = "https://payment.landoffice.example/quit-rent/payment/mobile/" + HttpUtility.UrlEncode(_fullName) + "/" + HttpUtility.UrlEncode(_emailAddress) + "/" + HttpUtility.UrlEncode(SelectedAccount.NoPgnhm);
 
                         await Shell.Current.Navigation.PushAsync(new PaymentPageBasic(_url));
                     }

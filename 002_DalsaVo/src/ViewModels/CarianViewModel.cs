@@ -167,6 +167,12 @@ namespace DalsaVo.ViewModels
             UrusanKod = urusanArray[0].Trim();
             UrusanPerihal = urusanArray[1].Trim();
 
+            // Start as not valid with "N/A". Only the single accepted code below switches IsValid
+            // on, so a failed or thrown status check leaves no earlier result standing.
+            IsValid = false;
+            IsInvalid = true;
+            StatusMessage = "N/A";
+
             // The status check and the fee lookup run one after the other. If the status check
             // fails, an alert shows and the fee is still fetched.
             try
@@ -181,12 +187,6 @@ namespace DalsaVo.ViewModels
                 {
                     JObject body = (JObject)response.GetValue("body");
                     var hmstatus = body.GetValue("status") == null ? "N/A" : body.GetValue("status").ToString();
-
-                    // Start as not valid with "N/A". Only the single accepted code below switches
-                    // IsValid on.
-                    IsValid = false;
-                    IsInvalid = true;
-                    StatusMessage = "N/A";
 
                     // These four matter codes accept a title only when its status is "B". Every
                     // other matter code accepts only "D".

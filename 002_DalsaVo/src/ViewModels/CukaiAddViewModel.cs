@@ -1,3 +1,4 @@
+using System;
 using Newtonsoft.Json.Linq;
 using Xamarin.Forms;
 using DalsaVo.Services;
@@ -39,23 +40,30 @@ namespace DalsaVo.ViewModels
         public Command AddCommand { get; }
 
         /// <summary>
-        /// Any exception from the service call or the response is not caught in this async void
-        /// handler.
+        /// Any exception from the service call or the response is shown, as the other handlers do.
         /// </summary>
         private async void OnAdd()
         {
-            JObject response = await CukaiService.HttpAddAsync(NamaAkaun, NoAkaun);
-            var status = response.GetValue("status") == null ? "N/A" : response.GetValue("status").ToString();
-            var message = response.GetValue("message") == null ? "N/A" : response.GetValue("message").ToString();
-            if (status.ToUpper().Equals("OK") && message.ToUpper().Equals("SUCCESS"))
+            try
             {
-                // Goes back only on success. A failure shows the status and message and keeps the
-                // form open.
-                await Shell.Current.Navigation.PopAsync();
+                JObject response = await CukaiService.HttpAddAsync(NamaAkaun, NoAkaun);
+                var status = response.GetValue("status") == null ? "N/A" : response.GetValue("status").ToString();
+                var message = response.GetValue("message") == null ? "N/A" : response.GetValue("message").ToString();
+                if (status.ToUpper().Equals("OK") && message.ToUpper().Equals("SUCCESS"))
+                {
+                    // Goes back only on success. A failure shows the status and message and keeps
+                    // the form open.
+                    await Shell.Current.Navigation.PopAsync();
+                }
+                else
+                {
+                    await Shell.Current.DisplayAlert("Info", "Add Failed!\nStatus: " + status + "\nMessage: " + message, "OK");
+                }
             }
-            else
+            catch (Exception ex)
             {
-                await Shell.Current.DisplayAlert("Info", "Add Failed!\nStatus: " + status + "\nMessage: " + message, "OK");
+                var result = "OnAdd Exception: - " + ex.Message;
+                await Shell.Current.DisplayAlert("Exception", result, "OK");
             }
         }
     }

@@ -115,10 +115,9 @@ namespace DalsaVo.ViewModels
                 var result = "LoadSessionData Exception: - " + ex.Message;
                 await Shell.Current.DisplayAlert("Exception", result, "OK");
             }
-            // The role must be non-null. If it is null, for example on the blank Profile left
-            // after a failed load, Equals throws uncaught in this async void method. Role "08" is
-            // treated as a representative (IsWakil).
-            if (SessionData.UserRole.Equals("08"))
+            // Role "08" is treated as a representative (IsWakil); a null role, as on the blank
+            // Profile left after a failed load, is not.
+            if (SessionData.UserRole == "08")
             {
                 IsWakil = true;
                 IsNotWakil = false;

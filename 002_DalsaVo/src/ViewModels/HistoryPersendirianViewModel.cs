@@ -181,20 +181,19 @@ namespace DalsaVo.ViewModels
         }
 
         /// <summary>
-        /// Sets IsBusy so a bound refresh view starts the load; session data loads alongside it and
-        /// is not awaited.
+        /// Sets IsBusy so a bound refresh view starts the load, once the session data has loaded.
         /// </summary>
-        public void OnAppearing()
+        public async void OnAppearing()
         {
-            LoadSessionData();
+            await LoadSessionData();
             IsBusy = true;
             SelectedItem = null;
         }
 
         /// <summary>
-        /// async void: the caller cannot await it, and errors are only shown as an alert.
+        /// Errors are only shown as an alert.
         /// </summary>
-        private async void LoadSessionData()
+        private async Task LoadSessionData()
         {
             // Starts with an empty Profile so SessionData is not null if the store call throws.
             SessionData = new Profile();

@@ -171,17 +171,16 @@ namespace DalsaVo.ViewModels
         }
 
         /// <summary>
-        /// IsBusy starts the bound refresh; LoadSessionData runs without being awaited, so UserId
-        /// may not be ready yet.
+        /// IsBusy starts the bound refresh once LoadSessionData has finished, so UserId is ready.
         /// </summary>
-        public void OnAppearing()
+        public async void OnAppearing()
         {
-            LoadSessionData();
+            await LoadSessionData();
             IsBusy = true;
             SelectedItem = null;
         }
 
-        private async void LoadSessionData()
+        private async Task LoadSessionData()
         {
             // Starts with an empty Profile so SessionData is never null if the store call fails.
             SessionData = new Profile();

@@ -1,4 +1,5 @@
 using System;
+using System.Diagnostics;
 using DalsaVo.Models;
 using Xamarin.Forms;
 
@@ -47,8 +48,8 @@ namespace DalsaVo.ViewModels
         }
 
         /// <summary>
-        /// Any failure, including a missing item, is silently ignored and leaves the fields as they
-        /// were.
+        /// Any failure, including a missing item, is written to the debug output and leaves the
+        /// fields as they were.
         /// </summary>
         public async void LoadItemId(string itemId)
         {
@@ -61,6 +62,7 @@ namespace DalsaVo.ViewModels
             }
             catch (Exception)
             {
+                Debug.WriteLine("Failed to Load Item");
             }
         }
     }

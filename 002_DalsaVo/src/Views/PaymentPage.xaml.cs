@@ -18,6 +18,7 @@ namespace DalsaVo.Views
         /// </summary>
         JObject draft;
         bool IsCarian;
+        bool HasStarted;
         #endregion
 
         #region View Intialization
@@ -58,13 +59,19 @@ namespace DalsaVo.Views
         protected override void OnAppearing()
         {
             base.OnAppearing();
+            // Only the first appearance starts the payment; returning to this page keeps it as it
+            // was, with no second order.
+            if (HasStarted)
+            {
+                return;
+            }
+            HasStarted = true;
             // The spinner stays up until the web view raises Navigated; in the draft flow that
             // only happens once the order call sets a source.
             pageLoading.IsVisible = true;
             webView.IsVisible = false;
             if (IsCarian)
             {
-                // Runs on every appearance, so returning to this page creates another order.
                 CarianPayment();
             }
         }

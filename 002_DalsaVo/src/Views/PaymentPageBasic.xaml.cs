@@ -15,6 +15,7 @@ namespace DalsaVo.Views
     {
         JObject draft;
         bool IsCarian;
+        bool HasStarted;
         string paymentURL;
 
         public PaymentPageBasic(string PaymentURL)
@@ -32,12 +33,17 @@ namespace DalsaVo.Views
         }
 
         /// <summary>
-        /// This runs on every appearance, so returning to this page starts the chosen payment flow
-        /// again, including creating a new order.
+        /// Only the first appearance starts the chosen payment flow, so returning to this page
+        /// creates no new order and keeps its web view.
         /// </summary>
         protected override void OnAppearing()
         {
             base.OnAppearing();
+            if (HasStarted)
+            {
+                return;
+            }
+            HasStarted = true;
 
             if(IsCarian)
             {
