@@ -82,8 +82,8 @@ namespace DalsaVo.Services
 
         public static List<string> GetSearchResults(string queryString, List<string> daerahList)
         {
-            // A null query returns the full list. The query is lowered using the current culture
-            // while the items use the invariant culture.
+            // A null query returns the full list. The query and the items are both lowered using
+            // the invariant culture.
             var normalizedQuery = queryString?.ToLowerInvariant() ?? "";
 
             return daerahList.Where(f => f.ToLowerInvariant().Contains(normalizedQuery))
