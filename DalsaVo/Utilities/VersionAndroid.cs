@@ -49,7 +49,7 @@ namespace DalsaVo.Utilities
 
                 if(r > 0)
                 {
-                    var confirm = await Shell.Current.DisplayAlert("Update Available", $"Please update application to continue!", "Update", "Exit");
+                    var confirm = await Shell.Current.DisplayAlert("Update Available", "Please update application to continue!", "Update", "Exit");
 
                     if (confirm)
                     {

@@ -44,7 +44,7 @@ namespace DalsaVo.Utilities
 
                 if (r > 0)
                 {
-                    await Shell.Current.DisplayAlert("Update Available", $"Please update application to continue!", "OK");
+                    await Shell.Current.DisplayAlert("Update Available", "Please update application to continue!", "OK");
 
                     Process.GetCurrentProcess().Kill();
                 }

@@ -87,7 +87,7 @@ namespace DalsaVo.ViewModels
             SessionData = new Profile();
             try
             {
-                SessionData = (await SessionDataStore.GetProfileAsync());
+                SessionData = await SessionDataStore.GetProfileAsync();
             }
             catch (Exception ex)
             {

@@ -6,7 +6,7 @@ namespace DalsaVo.Views
         {
             InitializeComponent();
             // The XAML bindings for Email, Password and the three commands resolve against this.
-            base.BindingContext = (object)new DalsaVo.ViewModels.AuthViewModel();
+            BindingContext = new DalsaVo.ViewModels.AuthViewModel();
         }
     }
 }

@@ -1,15 +1,18 @@
+using DalsaVo.ViewModels;
+using Xamarin.Forms;
+
 namespace DalsaVo.Views {
     
     
-    public partial class HistoryPersendirianPage : global::Xamarin.Forms.ContentPage {
+    public partial class HistoryPersendirianPage : ContentPage {
         
-        private global::DalsaVo.ViewModels.HistoryPersendirianViewModel _viewModel;
+        private HistoryPersendirianViewModel _viewModel;
         
         public HistoryPersendirianPage() {
-            this.InitializeComponent();
+            InitializeComponent();
             // The same instance serves as the XAML binding source and receives OnAppearing, so the
             // list, refresh state and tap command all share one view model.
-            this.BindingContext = _viewModel = new DalsaVo.ViewModels.HistoryPersendirianViewModel();
+            BindingContext = _viewModel = new HistoryPersendirianViewModel();
         }
         
         protected override void OnAppearing() {
