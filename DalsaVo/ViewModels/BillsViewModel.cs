@@ -263,11 +263,10 @@ namespace DalsaVo.ViewModels
                         // IsUnpaid is always the exact negation of the IsPaid rule above.
                         tmpAccount.IsUnpaid = !(account.GetValue("CA_FLAG_BAYAR") == null ? false : (account.GetValue("CA_FLAG_BAYAR").ToString().Trim().Length == 0 ? false : true));
 
-                        Cukai tmpSpinner = tmpAccount;
                         // Remembers the first account in server order as the fallback selection.
                         if (cntAcc < 1)
                         {
-                            FirstAccount = tmpSpinner;
+                            FirstAccount = tmpAccount;
 
                         }
 
@@ -275,9 +274,9 @@ namespace DalsaVo.ViewModels
                         // overwrite SelectedAccount.
                         if (!SelectedAccountNo.Equals(""))
                         {
-                            if (tmpSpinner.NoAkaun.Trim().Equals(SelectedAccountNo.Trim()))
+                            if (tmpAccount.NoAkaun.Trim().Equals(SelectedAccountNo.Trim()))
                             {
-                                SelectedAccount = tmpSpinner;
+                                SelectedAccount = tmpAccount;
                                 HasAccount=true;
                                 NoAccount=false;
                             }
