@@ -111,9 +111,9 @@ namespace DalsaVo.ViewModels
             {
                 // Every failure, network or parsing alike, is shown to the user as an alert rather
                 // than rethrown.
-                string _msg1 = "OnLoginCommand Exception: - " + _e.Message;
+                string _msg = "OnLoginCommand Exception: - " + _e.Message;
 
-                await Shell.Current.DisplayAlert("Exception", _msg1, "OK");
+                await Shell.Current.DisplayAlert("Exception", _msg, "OK");
             }
         }
     }

@@ -239,9 +239,9 @@ namespace DalsaVo.ViewModels
                 }
                 catch (Exception _e)
                 {
-                    string _msg1 = "RefreshDataAsync Exception: - " + _e.Message;
+                    string _msg = "RefreshDataAsync Exception: - " + _e.Message;
 
-                    await Shell.Current.DisplayAlert("Exception", _msg1, "OK");
+                    await Shell.Current.DisplayAlert("Exception", _msg, "OK");
                 }
             }
             finally
@@ -274,7 +274,7 @@ namespace DalsaVo.ViewModels
                 {
                     // On iOS the payment is opened as a URL, with the name, email and account each
                     // URL-encoded as one path segment.
-                    if (Device.RuntimePlatform == "iOS")
+                    if (Device.RuntimePlatform == Device.iOS)
                     {
                         string _url = "https://payment.landoffice.example/quit-rent/payment/mobile/" + HttpUtility.UrlEncode(_fullName) + "/" + HttpUtility.UrlEncode(_emailAddress) + "/" + HttpUtility.UrlEncode(SelectedAccount.NoPgnhm);
 

@@ -325,7 +325,7 @@ namespace DalsaVo.ViewModels
                 await Shell.Current.Navigation.PopModalAsync();
                 // iOS gets PaymentPageBasic and other platforms get PaymentPage, each built from
                 // the same draft.
-                if (Device.RuntimePlatform.Equals("iOS"))
+                if (Device.RuntimePlatform.Equals(Device.iOS))
                 {
                     await Shell.Current.Navigation.PushAsync(new PaymentPageBasic(draft));
                 }

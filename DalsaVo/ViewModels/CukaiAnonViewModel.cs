@@ -53,7 +53,7 @@ namespace DalsaVo.ViewModels
 
         private async void OnPay()
         {
-            if (Device.RuntimePlatform.Equals("iOS"))
+            if (Device.RuntimePlatform.Equals(Device.iOS))
             {
 
                 // On iOS each value is URL-encoded and placed in the path, so a '/' in a name or
@@ -62,8 +62,8 @@ namespace DalsaVo.ViewModels
                 string emailEncoded = HttpUtility.UrlEncode(Email);
                 string noAkaunEncoded = HttpUtility.UrlEncode(NoAkaun);
 
-                var json = "https://payment.landoffice.example/quit-rent/payment/mobile/" + fullNameEncoded + "/" + emailEncoded + "/" + noAkaunEncoded;
-                await Shell.Current.Navigation.PushAsync(new PaymentPageBasic(json));
+                var url = "https://payment.landoffice.example/quit-rent/payment/mobile/" + fullNameEncoded + "/" + emailEncoded + "/" + noAkaunEncoded;
+                await Shell.Current.Navigation.PushAsync(new PaymentPageBasic(url));
             }
             else
             {

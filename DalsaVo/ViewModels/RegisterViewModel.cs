@@ -168,14 +168,14 @@ namespace DalsaVo.ViewModels
             {
                 // The split has a limit of 2, so "08 - Label" gives ["08 ", " Label"] and only
                 // element 0 is sent, trimmed. A value with no hyphen is sent whole.
-                string[] accounTypeArray = AccountType.Split(new[] { '-' }, 2);
+                string[] accountTypeArray = AccountType.Split(new[] { '-' }, 2);
                 string[] stateArray = State.Split(new[] { '-' }, 2);
 
                 string repCode = null;
                 bool register = false;
                 // Account type 08 must first pass a lookup by NRIC, which supplies repCode. Every
                 // other type registers with repCode left null.
-                if (accounTypeArray[0].Trim().Equals("08"))
+                if (accountTypeArray[0].Trim().Equals("08"))
                 {
                     var data = await AccountService.HttpRepAsync(NRIC);
 
@@ -209,7 +209,7 @@ namespace DalsaVo.ViewModels
                     // Password is not null here.
                     if (Password.Equals(ConfirmPassword))
                     {
-                        var data = await AccountService.HttpRegisterAsync(repCode, Name, Email, PhoneNo, NRIC, accounTypeArray[0].Trim(), Address1, Address2, Address3, Address4, Postcode, City, stateArray[0].Trim(), Password);
+                        var data = await AccountService.HttpRegisterAsync(repCode, Name, Email, PhoneNo, NRIC, accountTypeArray[0].Trim(), Address1, Address2, Address3, Address4, Postcode, City, stateArray[0].Trim(), Password);
 
                         string status = (data.GetValue("status") == null) ? "N/A" : data.GetValue("status").ToString();
                         string message = (data.GetValue("message") == null) ? "N/A" : data.GetValue("message").ToString();
