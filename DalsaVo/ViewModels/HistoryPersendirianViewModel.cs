@@ -50,8 +50,6 @@ namespace DalsaVo.ViewModels
                 // stale orders.
                 Items.Clear();
 
-                // SessionData is set by LoadSessionData, which is not awaited; if it has not
-                // finished, UserId may still be the default of a fresh Profile.
                 JObject apiJsonReq = await AccountService.HttpOrderListAsync("CS", SessionData.UserId);
                 string apiJsonStatus = (apiJsonReq.GetValue("status") == null) ? "N/A" : apiJsonReq.GetValue("status").ToString();
                 string apiJsonMessage = (apiJsonReq.GetValue("message") == null) ? "N/A" : apiJsonReq.GetValue("message").ToString();
