@@ -184,7 +184,7 @@ namespace DalsaVo.ViewModels
 
                         // Forcing en-US makes the later decimal parsing and "#,0.#0" formatting
                         // use "." for decimals and "," for thousands.
-                        CultureInfo.DefaultThreadCurrentCulture = new CultureInfo("en-US");
+                        CultureInfo.CurrentCulture = CultureInfo.DefaultThreadCurrentCulture = new CultureInfo("en-US");
 
                         // An account with no number gets a fresh GUID. Status "D" alone means
                         // Active. A blank or missing payment flag means unpaid, which sets status,

@@ -227,9 +227,9 @@ namespace DalsaVo.ViewModels
                     JArray user_akaun = (JArray)body.GetValue("penggunaAkauns");
 
                     int cntAcc = 0;
-                    // Sets the default culture of later threads to en-US so amounts format with a
-                    // comma group and dot decimal, e.g. 1234.5 becomes "1,234.50".
-                    System.Globalization.CultureInfo.DefaultThreadCurrentCulture = new CultureInfo("en-US");
+                    // Sets this thread's culture and the default of later threads to en-US so amounts
+                    // format with a comma group and dot decimal, e.g. 1234.5 becomes "1,234.50".
+                    CultureInfo.CurrentCulture = System.Globalization.CultureInfo.DefaultThreadCurrentCulture = new CultureInfo("en-US");
 
                     foreach (JObject account in user_akaun)
                     {

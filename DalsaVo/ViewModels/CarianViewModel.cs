@@ -265,9 +265,9 @@ namespace DalsaVo.ViewModels
                     JObject body = (JObject)responseCharge.GetValue("body");
                     var charge = body.GetValue("charge") == null ? "N/A" : body.GetValue("charge").ToString();
 
-                    // Sets the default culture for new threads only, not the current thread, so
-                    // parsing below still uses the thread's own culture.
-                    CultureInfo.DefaultThreadCurrentCulture = new CultureInfo("en-US");
+                    // Sets this thread's culture and the default for new threads, so the dotted
+                    // charge below parses and formats as en-US whatever the device's culture.
+                    CultureInfo.CurrentCulture = CultureInfo.DefaultThreadCurrentCulture = new CultureInfo("en-US");
                     // A missing charge becomes "N/A", and Convert.ToDecimal then throws a
                     // FormatException, which lands in the general exception alert.
                     Charge = Convert.ToDecimal(charge);

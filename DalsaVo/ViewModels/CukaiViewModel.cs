@@ -68,9 +68,9 @@ namespace DalsaVo.ViewModels
                 {
                     JObject body = (JObject)response.GetValue("body");
                     JArray favAccounts = (JArray)body.GetValue("penggunaAkauns");
-                    // Sets only the default for new threads. The Convert.ToDecimal calls below
-                    // still use the current thread's culture.
-                    CultureInfo.DefaultThreadCurrentCulture = new CultureInfo("en-US");
+                    // Sets this thread's culture and the default for new threads, so the amounts
+                    // below format as en-US whatever the device's culture.
+                    CultureInfo.CurrentCulture = CultureInfo.DefaultThreadCurrentCulture = new CultureInfo("en-US");
                     // If "penggunaAkauns" is missing, favAccounts is null and the loop throws,
                     // which lands in the general exception alert.
                     foreach (JObject fAccount in favAccounts)

@@ -62,9 +62,9 @@ namespace DalsaVo.ViewModels
                     // throws and is reported by the catch below.
                     JArray OrderBody = (Newtonsoft.Json.Linq.JArray)((Newtonsoft.Json.Linq.JObject)apiJsonReq.GetValue("body")).GetValue("permohonanCarians");
 
-                    // Sets the default culture for threads created later, not the current one, so
-                    // it does not change the number formatting just below.
-                    System.Globalization.CultureInfo.DefaultThreadCurrentCulture = new System.Globalization.CultureInfo("en-US");
+                    // Sets this thread's culture and the default for threads created later, so the
+                    // number formatting just below is en-US.
+                    System.Globalization.CultureInfo.CurrentCulture = System.Globalization.CultureInfo.DefaultThreadCurrentCulture = new System.Globalization.CultureInfo("en-US");
 
                     foreach (JObject jObject in OrderBody)
                     {

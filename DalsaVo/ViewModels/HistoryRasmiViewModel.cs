@@ -59,9 +59,9 @@ namespace DalsaVo.ViewModels
                     // throws and is reported by the catch.
                     JArray OrderBody = (Newtonsoft.Json.Linq.JArray)((Newtonsoft.Json.Linq.JObject)apiJsonReq.GetValue("body")).GetValue("permohonanCarians");
 
-                    // Changes only the default culture for new threads, so it does not affect the
-                    // formatting of JumlahCajRM below.
-                    System.Globalization.CultureInfo.DefaultThreadCurrentCulture = new System.Globalization.CultureInfo("en-US");
+                    // Sets this thread's culture and the default for new threads, so JumlahCajRM
+                    // below formats as en-US.
+                    System.Globalization.CultureInfo.CurrentCulture = System.Globalization.CultureInfo.DefaultThreadCurrentCulture = new System.Globalization.CultureInfo("en-US");
 
                     foreach (JObject jObject in OrderBody)
                     {

@@ -22,13 +22,15 @@ namespace DalsaVo.Tests
         readonly SynchronizationContext previous = SynchronizationContext.Current;
         readonly TextWriter console = Console.Out;
         readonly StringWriter printed = new StringWriter();
+        readonly CultureInfo culture = CultureInfo.CurrentCulture;
 
         public Phone.Phone Phone { get; } = new Phone.Phone();
         public string Screen { get; private set; }
         public string Printed => printed.ToString();
 
-        public AppSession(string platform = "Android", string clock = "2026-12-14T10:00:00", string appVersion = "1.0.2", bool serverUp = true)
+        public AppSession(string platform = "Android", string clock = "2026-12-14T10:00:00", string appVersion = "1.0.2", bool serverUp = true, string deviceCulture = null)
         {
+            if (deviceCulture != null) CultureInfo.CurrentCulture = new CultureInfo(deviceCulture);
             server = LandOffice.Create("http://127.0.0.1:0", () => DateTime.Parse(clock, CultureInfo.InvariantCulture));
             server.StartAsync().GetAwaiter().GetResult();
             var address = serverUp ? server.Urls.First() : "http://127.0.0.1:1";
@@ -59,6 +61,7 @@ namespace DalsaVo.Tests
         {
             Phone.Stop();
             Console.SetOut(console);
+            CultureInfo.CurrentCulture = culture;
             SynchronizationContext.SetSynchronizationContext(previous);
             server.StopAsync().GetAwaiter().GetResult();
         }

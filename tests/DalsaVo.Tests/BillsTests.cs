@@ -10,9 +10,9 @@ namespace DalsaVo.Tests
     /// </summary>
     public class BillsTests
     {
-        static AppSession SignedIn(string platform = "Android")
+        static AppSession SignedIn(string platform = "Android", string deviceCulture = null)
         {
-            var app = new AppSession(platform: platform);
+            var app = new AppSession(platform: platform, deviceCulture: deviceCulture);
             app.Login("siti@example.com", "siti123");
             app.Run("tab Bills");
             return app;
@@ -25,6 +25,14 @@ namespace DalsaVo.Tests
             Assert.Contains("tap: Rumah\n[2] (icon e313)\nI need to pay\nRM\n1,234.50\n[3] More\n[4] Pay\n", app.Screen);
             Assert.Contains("PGNHM No.\n050102HSD00000123\nAccount No.\nA1001", app.Screen);
             Assert.Contains("=== Payment ===\n(web page) https://payment.quitrent.example/quit-rent/payment/mobile/Siti+Aminah/siti%40example.com/050102HSD00000123", app.Run("tap Pay"));
+        }
+
+        [Fact]
+        public void On_a_comma_decimal_device_the_amounts_still_read_as_ringgit()
+        {
+            using var app = SignedIn(deviceCulture: "de-DE");
+            Assert.Contains("I need to pay\nRM\n1,234.50\n", app.Screen);
+            Assert.Contains("item: Rumah | RM 1,234.50 |", app.Run("tap Rumah"));
         }
 
         [Fact]

@@ -9,9 +9,9 @@ namespace DalsaVo.Tests
     /// </summary>
     public class CarianTests
     {
-        static AppSession SignedIn(string email, string password, string clock = "2026-12-14T10:00:00", string platform = "Android")
+        static AppSession SignedIn(string email, string password, string clock = "2026-12-14T10:00:00", string platform = "Android", string deviceCulture = null)
         {
-            var app = new AppSession(platform: platform, clock: clock);
+            var app = new AppSession(platform: platform, clock: clock, deviceCulture: deviceCulture);
             app.Login(email, password);
             app.Run("tab Home");
             return app;
@@ -44,6 +44,16 @@ namespace DalsaVo.Tests
             Assert.Contains("item: ORD0001 | RM 30.00 | 050101GRN00000456 | Selesai\n", app.Screen);
             Assert.Contains("item: ORD0004 | RM 30.00 | 050102HSD00000123 | Pesanan Diterima\n", app.Screen);
             Assert.DoesNotContain("ORD0002", app.Screen);
+        }
+
+        [Fact]
+        public void On_a_comma_decimal_device_the_dotted_charge_is_charged_and_listed_as_is()
+        {
+            using var app = SignedIn("siti@example.com", "siti123", deviceCulture: "de-DE");
+            app.Run("tap Carian Persendirian");
+            Fill(app, "CSHSD", "02 - Batu", "HSD", "123");
+            Assert.Contains("050102HSD00000123\nRM 30.00\n[2] Pay", app.Run("tap Search"));
+            Assert.Contains("item: ORD0004 | RM 30.00 |", app.Run("tap Pay", "back", "tap toolbar"));
         }
 
         [Fact]
