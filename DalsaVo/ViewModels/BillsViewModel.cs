@@ -7,8 +7,6 @@ using DalsaVo.Models;
 using DalsaVo.Views;
 using DalsaVo.Services;
 using Newtonsoft.Json.Linq;
-using Xamarin.Forms.Internals;
-using Profile = DalsaVo.Models.Profile;
 using Xamarin.Essentials;
 using System.Web;
 
@@ -229,7 +227,7 @@ namespace DalsaVo.ViewModels
                     int cntAcc = 0;
                     // Sets this thread's culture and the default of later threads to en-US so amounts
                     // format with a comma group and dot decimal, e.g. 1234.5 becomes "1,234.50".
-                    CultureInfo.CurrentCulture = System.Globalization.CultureInfo.DefaultThreadCurrentCulture = new CultureInfo("en-US");
+                    CultureInfo.CurrentCulture = CultureInfo.DefaultThreadCurrentCulture = new CultureInfo("en-US");
 
                     foreach (JObject account in user_akaun)
                     {
@@ -351,7 +349,7 @@ namespace DalsaVo.ViewModels
 
             if (SelectedAccount.StatusAkaun.ToUpper().Equals("D"))
             {
-                if (Xamarin.Forms.Device.RuntimePlatform == Device.iOS)
+                if (Device.RuntimePlatform == Device.iOS)
                 {
                     // Each path segment is URL-encoded so spaces or slashes in names, emails and
                     // title numbers cannot split the path.

@@ -1,5 +1,6 @@
 using System;
 using System.Collections.ObjectModel;
+using System.Globalization;
 using System.Threading.Tasks;
 
 using DalsaVo.Models;
@@ -60,11 +61,11 @@ namespace DalsaVo.ViewModels
                 {
                     // Assumes body is an object holding a permohonanCarians array; any other shape
                     // throws and is reported by the catch below.
-                    JArray OrderBody = (Newtonsoft.Json.Linq.JArray)((Newtonsoft.Json.Linq.JObject)apiJsonReq.GetValue("body")).GetValue("permohonanCarians");
+                    JArray OrderBody = (JArray)((JObject)apiJsonReq.GetValue("body")).GetValue("permohonanCarians");
 
                     // Sets this thread's culture and the default for threads created later, so the
                     // number formatting just below is en-US.
-                    System.Globalization.CultureInfo.CurrentCulture = System.Globalization.CultureInfo.DefaultThreadCurrentCulture = new System.Globalization.CultureInfo("en-US");
+                    CultureInfo.CurrentCulture = CultureInfo.DefaultThreadCurrentCulture = new CultureInfo("en-US");
 
                     foreach (JObject jObject in OrderBody)
                     {
