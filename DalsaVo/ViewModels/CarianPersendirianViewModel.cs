@@ -5,8 +5,6 @@ using DalsaVo.Models;
 using DalsaVo.Services;
 using DalsaVo.Views;
 using Newtonsoft.Json.Linq;
-using Xamarin.Forms.Internals;
-using Profile = DalsaVo.Models.Profile;
 using Xamarin.Essentials;
 
 namespace DalsaVo.ViewModels
@@ -224,18 +222,18 @@ namespace DalsaVo.ViewModels
             Preferences.Set("SelectedNoPgnhm", NoPgnhm);
 
             String tmpRepCode = "";
-            String tmpRepId = "";
+            String tmpLawyerCode = "";
             if (Peguam != null && Peguam.Length > 0 && SessionData.UserRepCode.Length > 0)
             {
                 // Keeps the text before the first '-', e.g. "A123 - Name" gives "A123". Requires
                 // SessionData.UserRepCode to be non-null.
-                tmpRepId = Peguam.Split(new char[] { '-' }, 2)[0].Trim();
+                tmpLawyerCode = Peguam.Split(new char[] { '-' }, 2)[0].Trim();
                 tmpRepCode = SessionData.UserRepCode;
             }
 
 
             // "CS" marks this as the private search, as opposed to "CR" in CarianRasmiViewModel.
-            await Shell.Current.Navigation.PushModalAsync(new CarianModalPage("CS", tmpRepCode, tmpRepId));
+            await Shell.Current.Navigation.PushModalAsync(new CarianModalPage("CS", tmpRepCode, tmpLawyerCode));
         }
     }
 

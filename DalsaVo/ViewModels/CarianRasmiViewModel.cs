@@ -5,8 +5,6 @@ using DalsaVo.Models;
 using DalsaVo.Services;
 using DalsaVo.Views;
 using Newtonsoft.Json.Linq;
-using Xamarin.Forms.Internals;
-using Profile = DalsaVo.Models.Profile;
 using Xamarin.Essentials;
 
 namespace DalsaVo.ViewModels
@@ -220,19 +218,19 @@ namespace DalsaVo.ViewModels
             Preferences.Set("SelectedNoPgnhm", NoPgnhm);
 
             String tmpRepCode = "";
-            String tmpRepId = "";
+            String tmpLawyerCode = "";
             // A lawyer code is passed only when one was chosen and the user has a rep code;
             // otherwise both stay empty.
             if (Peguam != null && Peguam.Length > 0 && SessionData.UserRepCode.Length > 0)
             {
                 // The limit of 2 splits only at the first '-', so any later dashes in the name do
                 // not matter.
-                tmpRepId = Peguam.Split(new char[] { '-' }, 2)[0].Trim();
+                tmpLawyerCode = Peguam.Split(new char[] { '-' }, 2)[0].Trim();
                 tmpRepCode = SessionData.UserRepCode;
             }
 
 
-            await Shell.Current.Navigation.PushModalAsync(new CarianModalPage("CR", tmpRepCode, tmpRepId));
+            await Shell.Current.Navigation.PushModalAsync(new CarianModalPage("CR", tmpRepCode, tmpLawyerCode));
         }
     }
 
